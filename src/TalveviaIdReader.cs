@@ -18,10 +18,12 @@ namespace CydaRex
 
         public static void PercentCompleteCallbacks(int value, string fileTrackingId)
         {
+            Console.WriteLine("{0}: Percentage Complete = {1}", fileTrackingId, value);
         }
 
         public static void StatusMessageCompleteCallbacks(string message, string fileTrackingId)
         {
+            Console.WriteLine("{0}: {1}", fileTrackingId, message);
         }
 
         public void setProgressCallbacks(int value)
