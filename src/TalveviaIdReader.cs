@@ -36,14 +36,15 @@ namespace CydaRex
             // -1000 is returned only if the conversion never assigns a result, and -999 means an
             // exception was caught.
             int result = -1000;
+            IntPtr loadFile = IntPtr.Zero, newValue = IntPtr.Zero, theId = IntPtr.Zero;
 
             try
             {
                 // The strings are passed as raw pointers to ANSI copies, so the Unicode CharSet on
                 // the imports does not apply to them.
-                var loadFile = Marshal.StringToHGlobalAnsi(inputDirectoryFile);
-                var newValue = Marshal.StringToHGlobalAnsi(outputDirectory);
-                var theId = Marshal.StringToHGlobalAnsi(fileTrackingId);
+                loadFile = Marshal.StringToHGlobalAnsi(inputDirectoryFile);
+                newValue = Marshal.StringToHGlobalAnsi(outputDirectory);
+                theId = Marshal.StringToHGlobalAnsi(fileTrackingId);
 
                 var percentCallback = new ProgressPercentCompleteCallback(PercentCompleteCallbacks);
                 var messageCallback = new ProgressMessageCallback(StatusMessageCompleteCallbacks);
@@ -63,6 +64,13 @@ namespace CydaRex
             catch (Exception e)
             {
                 result = -999;
+            }
+            finally
+            {
+                // The library calls back with theId only while the conversion runs.
+                Marshal.FreeHGlobal(loadFile);
+                Marshal.FreeHGlobal(newValue);
+                Marshal.FreeHGlobal(theId);
             }
 
             return result;
