@@ -61,7 +61,7 @@ namespace CydaRex
                 GC.KeepAlive(percentCallback);
                 GC.KeepAlive(messageCallback);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 result = -999;
             }
