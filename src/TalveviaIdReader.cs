@@ -36,14 +36,14 @@ namespace CydaRex
             // -1000 is returned only if the conversion never assigns a result, and -999 means an
             // exception was caught.
             int result = -1000;
-            IntPtr loadFile = IntPtr.Zero, newValue = IntPtr.Zero, theId = IntPtr.Zero;
+            IntPtr inputPath = IntPtr.Zero, outputPath = IntPtr.Zero, theId = IntPtr.Zero;
 
             try
             {
                 // The strings are passed as raw pointers to ANSI copies, so the Unicode CharSet on
                 // the imports does not apply to them.
-                loadFile = Marshal.StringToHGlobalAnsi(inputDirectoryFile);
-                newValue = Marshal.StringToHGlobalAnsi(outputDirectory);
+                inputPath = Marshal.StringToHGlobalAnsi(inputDirectoryFile);
+                outputPath = Marshal.StringToHGlobalAnsi(outputDirectory);
                 theId = Marshal.StringToHGlobalAnsi(fileTrackingId);
 
                 var percentCallback = new ProgressPercentCompleteCallback(PercentCompleteCallbacks);
@@ -53,7 +53,7 @@ namespace CydaRex
                 // progress reported during it reaches them.
                 SetProgressCallbacks(percentCallback, messageCallback, theId);
 
-                result = ConvertInDesignFile(loadFile, newValue);
+                result = ConvertInDesignFile(inputPath, outputPath);
 
                 // Keeps both delegates reachable until the native conversion returns, so the
                 // library never calls back through a function pointer whose delegate has been
@@ -68,8 +68,8 @@ namespace CydaRex
             finally
             {
                 // The library calls back with theId only while the conversion runs.
-                Marshal.FreeHGlobal(loadFile);
-                Marshal.FreeHGlobal(newValue);
+                Marshal.FreeHGlobal(inputPath);
+                Marshal.FreeHGlobal(outputPath);
                 Marshal.FreeHGlobal(theId);
             }
 
